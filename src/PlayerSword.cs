@@ -66,9 +66,9 @@ public class PlayerSword : MonoBehaviour
             _sword.MoveRight();
         }
 
-        // Attack needs the sword centred and attacks enabled; only if that fails does the key fall
+        // Attack needs the sword idle and attacks enabled; only if that fails does the key fall
         // through to chest selection.
-        if (Input.GetKeyDown(_attackKey) && _sword != null && _sword.SwordState == SwordState.Center && _canAttack)
+        if (Input.GetKeyDown(_attackKey) && _sword != null && _sword.SwordState == SwordState.Idle && _canAttack)
         {
             _sword.Attack();
         } else if (Input.GetKeyDown(_attackKey) && _chestPlace.ChestReady())
