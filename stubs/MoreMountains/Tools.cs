@@ -25,7 +25,11 @@ namespace MoreMountains.Tools
 
         private static IEnumerator MoveTransform(Transform target, Transform origin, Transform destination, WaitForSeconds delay, float delayDuration, float duration, bool updatePosition, bool updateRotation)
         {
-            yield return delay ?? new WaitForSeconds(delayDuration);
+            if (delay != null || delayDuration > 0f)
+            {
+                yield return delay ?? new WaitForSeconds(delayDuration);
+            }
+
             var start = Time.time;
             while (true)
             {
