@@ -377,6 +377,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AfterPlayAgainTheFirstChestPickArmsTheNewPlayerAndTheNextEnemyComes()
+        {
+            StartFight();
+            _game.PlayerLife.DoDamage(100);
+            _game.Press();
+            _game.Menu.PlayAgain();
+            OfferOnly(_game.FlameSword);
+            KillEnemy();
+            _game.Wait(4.5f);
+
+            Swing(KeyCode.W);
+
+            Assert.Equal("Flame Sword(Clone)", Left(_game.Player).gameObject.name);
+            Assert.True(Object.FindObjectOfType<Enemy>());
+        }
+
+        [Fact]
         public void TheCanvasTakesTheMainCamera()
         {
             _game.Press();

@@ -66,6 +66,8 @@ namespace PlayerScripts
         {
             _enemyPlace.PlayerAttackResultEvent -= OnAttackResult;
             _enemyPlace.EnemyTryAttack -= TryAttack;
+            _chestPlace.LeftItemSelected -= LeftWeaponSelected;
+            _chestPlace.RightItemSelected -= RightItemSelected;
         }
 
         protected override void SetLeftWeapon(Weapon leftWeapon)
