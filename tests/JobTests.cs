@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Enemies;
 using Host;
@@ -7,7 +8,6 @@ using PlayerScripts;
 using ScriptableObjects;
 using Swords;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -117,7 +117,7 @@ namespace Tests
             _game.Press(KeyCode.W);
             Assert.Equal(SwordState.Idle, sword.SwordState);
             StartFight();
-            var swings = new System.Collections.Generic.List<(Side Side, Vector3 Up, float Time)>();
+            var swings = new List<(Side Side, Vector3 Up, float Time)>();
             _game.EnemyPlace.PlayerTryAttack += (side, up, damage, extra) => swings.Add((side, up, Time.time));
 
             for (var step = 0; step < 5; step++)

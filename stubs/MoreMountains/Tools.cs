@@ -1,6 +1,5 @@
 // A small working replacement for the Feel library's MoreMountains.Tools (MMTween.MoveTransform and
 // MMCoroutine.WaitFor): not Feel's code, written from what src/ calls and ../shared/engine.md asks.
-using System;
 using System.Collections;
 using UnityEngine;
 
