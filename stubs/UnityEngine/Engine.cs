@@ -155,7 +155,7 @@ namespace UnityEngine
 
         private static List<Behaviour> Behaviours()
         {
-            return Live.ToList().SelectMany(go => go._components.OfType<Behaviour>()).ToList();
+            return Live.SelectMany(go => go._components.OfType<Behaviour>()).ToList();
         }
 
         private static bool Runs(Behaviour behaviour)
