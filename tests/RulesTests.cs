@@ -127,6 +127,10 @@ namespace Tests
             game.Wait(0.2f);
             Assert.False(weapon);
             Assert.Equal(1, destroying);
+
+            var fresh = Object.Instantiate(game.IronSword.WeaponPrefab, null).With(("_durabilityConfiguration", ScriptableObject.CreateInstance<DurabilityConfiguration>()));
+            fresh.SuccessfulDefense(false);
+            Assert.Equal(23f / 25f, fresh.GetDurabilityPercentage(), 4);
         }
 
         [Fact]

@@ -7,16 +7,16 @@ namespace Swords
     public class DurabilityConfiguration : ScriptableObject
     {
 		[SerializeField]
-		private int _normalBlock = -2;
+		private int _normalBlock = 2;
 
 		[SerializeField]
 		private int _parryBlock = 0;
 
 		[SerializeField]
-		private int _attackBlocked = -2;
+		private int _attackBlocked = 2;
 
 		[SerializeField]
-		private int _successfulAttack = -1;
+		private int _successfulAttack = 1;
 
         [SerializeField]
         private int _extraShieldDamage = 1;
