@@ -149,6 +149,11 @@ namespace Swords
             {
                 if (_weaponBreakFeedback != null)
                 {
+                    // A hit while it plays neither restarts it nor adds a second listener.
+                    if (_weaponBreakFeedback.IsPlaying)
+                    {
+                        return;
+                    }
                     _weaponBreakFeedback.Events.OnComplete.AddListener(DestroyWeapon);
                     _weaponBreakFeedback.PlayFeedbacks();
                 }
