@@ -95,8 +95,8 @@ namespace Tests
             }
 
             Assert.Equal(180f, sword.transform.localRotation.eulerAngles.z, 2);
-            Assert.False(sword.CanMove(360));
-            Assert.True(sword.CanMove(405));
+            Assert.False(sword.WouldLeaveRange(360));
+            Assert.True(sword.WouldLeaveRange(405));
         }
 
         [Fact]

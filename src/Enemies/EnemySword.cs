@@ -105,7 +105,7 @@ namespace Enemies
             int dir = _sword.DegreesToMove * side;
 
             // go the other way if need to choose a wall
-            if (_sword.CanMove(dir))
+            if (_sword.WouldLeaveRange(dir))
             {
                 dir *= -1;
             }

@@ -92,7 +92,7 @@ namespace Swords
 
         public virtual void Move(int degreesXMovement)
         {
-            if (CanMove(degreesXMovement))
+            if (WouldLeaveRange(degreesXMovement))
             {
                 return;
             }
@@ -107,10 +107,10 @@ namespace Swords
         }
 
         /// <summary>
-        /// Despite the name, true means the step would leave the range. With steps of 45 and a max
-        /// of 180, going from 135 to 180 is allowed, but 225 is refused.
+        /// True when the step would leave the range. With steps of 45 and a max of 180, going from
+        /// 135 to 180 is allowed, but 225 is refused.
         /// </summary>
-        public bool CanMove(int degreesXMovement)
+        public bool WouldLeaveRange(int degreesXMovement)
         {
             return _currentRotation + degreesXMovement > _maxDegrees || _currentRotation + degreesXMovement < -_maxDegrees;
         }
