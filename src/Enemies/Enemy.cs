@@ -137,9 +137,9 @@ namespace Enemies
             _enemyPlace.EnemyAttack(Side.Right, upVector, _rightWeapon.Damage(), extraDamageToShields);
         }
 
-        protected override void SendAttackResult(Side attackersSide, AttackResult parry)
+        protected override void SendAttackResult(Side attackersSide, AttackResult attackResult)
         {
-            _enemyPlace.PlayerAttackResult(attackersSide, parry);
+            _enemyPlace.PlayerAttackResult(attackersSide, attackResult);
         }
 
         public void Disable()

@@ -225,6 +225,6 @@ namespace PlayerScripts
             return _leftWeapon;
         }
 
-        protected abstract void SendAttackResult(Side attackersSide, AttackResult parry);
+        protected abstract void SendAttackResult(Side attackersSide, AttackResult attackResult);
     }
 }

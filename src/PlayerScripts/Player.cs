@@ -138,9 +138,9 @@ namespace PlayerScripts
             _enemyPlace.PlayerAttack(Side.Right, upVector, _rightWeapon.Damage(), extraDamageToShields);
         }
 
-        protected override void SendAttackResult(Side attackersSide, AttackResult parry)
+        protected override void SendAttackResult(Side attackersSide, AttackResult attackResult)
         {
-            _enemyPlace.EnemyAttackResult(attackersSide, parry);
+            _enemyPlace.EnemyAttackResult(attackersSide, attackResult);
         }
 
         protected override void LeftWeaponDestroying()
