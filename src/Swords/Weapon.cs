@@ -60,7 +60,7 @@ namespace Swords
 
         protected Stamina _stamina;
 
-        private float _maxDurabiltiy;
+        private float _maxDurability;
 
         protected bool _parried;
 
@@ -88,7 +88,7 @@ namespace Swords
         /// </summary>
         void Awake()
         {
-            _maxDurabiltiy = _durability;
+            _maxDurability = _durability;
         }
 
         public bool HasStamina()
@@ -203,7 +203,7 @@ namespace Swords
         /// </summary>
         public float GetDurabilityPercentage()
         {
-            return _durability / _maxDurabiltiy;
+            return _durability / _maxDurability;
         }
 
         public void Rotate(float libraryDegreesOnLeft)
