@@ -89,9 +89,9 @@ namespace PlayerScripts
         /// </summary>
         protected Weapon CreateWeapon(WeaponLibrary library, Transform hand, bool isLeft = false)
         {
-            var weapon = Instantiate(library.WeaponPrefab, hand.transform);
+            var weapon = Instantiate(library.WeaponPrefab, hand);
 
-            if (!(library.DegreesOnLeft == 0) && isLeft)
+            if (library.DegreesOnLeft != 0 && isLeft)
             {
                 weapon.Rotate(library.DegreesOnLeft);
             }
